@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace talrotro.config
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using talrotro.driver;
+namespace talrotro.words.window
+{
+    /// <summary>
+    /// edit_biaoQian.xaml 的交互逻辑
+    /// </summary>
+    public partial class edit_biaoQian : Window
+    {
+        MainWindow MainWindow;
+        public edit_biaoQian(MainWindow mw)
+        {
+            MainWindow = mw;
+            InitializeComponent();
+            read_old();
+        }
+        private void read_old()
+        {
+            string userName = Utilities.db_read("userName");
+            string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=edit_biaoqian&userName=" + userName;
+            string json1 = CommonHelper.HttpGetText(url);
+            string state1 = CommonHelper.str2json2str(json1, "state");
+            string msg1 = CommonHelper.str2json2str(json1, "msg");
+            string biaoqian = CommonHelper.str2json2str(json1, "biaoqian");
+            if (state1 == "ok")
+            {
+                string[] b = biaoqian.Trim().Split('\r');
+                for (int i = 0; i < b.Length; i++)
+                {
+                    if (b[i].Contains(","))
+                    {
+                        string[] a=b[i].Trim().Split(',');
+                        string a1_name = CommonHelper.decode(a[0]);
+                        string a1_id = CommonHelper.decode(a[1]);
+                        add_biaoQian_a(a1_name, a1_id);
+                    }
+                }
+
+            }
+            else
+            {
+                if (msg1 != "") { MessageBox.Show(msg1); }
+                else { MessageBox.Show("取数据失败"); }
+            }
+
+
+        }
+
+        public void add_biaoQian_a(string id, string s)
+        {
+            TextBox n = new TextBox();
+            Button n1 = new Button();
+
+            n.Text = s;
+            n.Uid = id;
+            n.Width = 160;
+            n.MaxLength = 12;
+            listbox.Items.Add(n);
+
+
+
+
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            //循环，将所有数据读取，并写入网络
+            string n1 = "";
+            string n2 = "";
+            for (int i = 0; i < listbox.Items.Count; i++)
+            {
+                TextBox t = (TextBox)listbox.Items[i];
+                string s=t.Text.Trim();
+                string id=t.Uid;                 
+                if (s == "我的收藏") { MessageBox.Show("【我的收藏】已经存在"); return; }
+
+                if (s != "") { n1 += id + "," + CommonHelper.encode(s) + "\r"; }
+
+               n2 += id + "," + CommonHelper.encode(s) + "\r";
+
+            }
+            Utilities.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(n1), false);
+
+            string userName = Utilities.db_read("userName");
+            string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=edit_biaoqian_save&userName=" + userName;
+            string json1 = CommonHelper.Post(url, "s=" + n2);
+            string state1 = CommonHelper.str2json2str(json1, "state");
+            string msg1 = CommonHelper.str2json2str(json1, "msg");
+            if (state1 == "ok")
+            {
+                if (msg1 != "") { MessageBox.Show(msg1); }
+                Close();
+            }
+            else
+            {
+                if (msg1 != "") { MessageBox.Show(msg1); }
+                else { MessageBox.Show("取数据失败"); }
+            }
+            MainWindow.show_biaoqian();
+            MainWindow.show_comboBox_biaqian(null, null);
+        }
+    }
+}
