@@ -204,7 +204,7 @@ namespace talrotro.input
 
             string app1_path = file_dir.doc_dir + @"/mouse_data";
             string batchFilePath = app1_path + @"/bat.bat";
-            talrotro.driver.fun.file_write_ansi(batchFilePath, s);
+            CommonHelpers.file_write_ansi(batchFilePath, s);
 
             Process proc = null;
             try

@@ -364,12 +364,12 @@ namespace talrotro.driver
 
       string content = CommonHelpers.base64_to_string(file_content);
 
-      // Both the return value and modifyTime receive the text before the first 丨; text with no
-      // separator is returned whole.
+      // The return value is the text before the first 丨 and modifyTime the part after it; text
+      // with no separator is returned whole with an empty modifyTime.
       content = content + "丨";
 
       string[] tm = content.Split('丨');
-      modifyTime = tm[0];
+      modifyTime = tm[1];
 
       return tm[0];
     }
@@ -1013,7 +1013,7 @@ namespace talrotro.driver
       bool b = false;
 
       //尝试先找iis服务 
-      string port = CommonHelpers.file_read(file_dir.get_doc_dir() + @"/iisport.ini");
+      string port = CommonHelpers.file_read(file_dir.get_doc_dir() + @"/wordiisport.ini");
 
       // An empty port means the ini is missing or blank, and the HTTP attempt is skipped.
       if (port != "")

@@ -82,7 +82,7 @@ namespace talrotro.config
         {
             // The file holds the feature level as a number; content that cannot be parsed counts
             // as 3.
-            string sz = DriverHelper.file_read(file_dir.doc_dir + "/" + PageData["config_num"] + "/linzhi_level.ini");
+            string sz = CommonHelpers.file_read(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/linzhi_level.ini");
           
             //开启灵技键盘
             int level = FileTools.ParseIntOrDefault(sz, 3);
@@ -543,7 +543,7 @@ namespace talrotro.config
             PageData["key_name"] = btn.Uid;
             PageData["key_cn_name"] = btn.ToolTip.ToString();
             save_info();
-            NavigationService.Navigate(new Uri("left_key_study.xaml", UriKind.Relative), PageData);
+            NavigationService.Navigate(new Uri("bind_command.xaml", UriKind.Relative), PageData);
         }
 
         /// <summary>
@@ -638,7 +638,7 @@ namespace talrotro.config
             tongji_key1.Content = string.Format("{0}个", i);
 
             string file_old = file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/my_use_keys.ini";
-            talrotro.driver.DriverHelper.file_write(file_old,ss);
+            talrotro.driver.CommonHelpers.file_write(file_old,ss);
 
             // After saving, the fusion list, the combinations and the total are rebuilt from the
             // new selection.
@@ -681,10 +681,10 @@ namespace talrotro.config
         void read_zhiku()
         {
             // ids is the comma list of library ids already chosen; each library returned by
-            // CikuRepository becomes one checkbox.
-            string ids = DriverHelper.file_read(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/my_use_zhiKu.ini");
-            DataTable dt = CikuRepository.class_dt;
-            Dictionary<string, string> dic = CikuRepository.read_ciku_name(file_dir.doc_dir + "/mouse_data", dt);
+            // WordLibrary becomes one checkbox.
+            string ids = CommonHelpers.file_read(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/my_use_zhiKu.ini");
+            DataTable dt = WordLibrary.get_class_dt();
+            Dictionary<string, string> dic = WordLibrary.read_ciku_name(file_dir.doc_dir + "/mouse_data", dt);
 
             foreach (KeyValuePair<string, string> kv in dic)
             {
@@ -727,7 +727,7 @@ namespace talrotro.config
         {
             // The whole set of checked ids is rewritten on each click, not only the changed one.
             string ss = get_ciku_ids(div_ciku.Children);
-            talrotro.driver.DriverHelper.file_write(file_dir.doc_dir + "/" + PageData["config_num"] + "/my_use_zhiKu.ini", ss);
+            talrotro.driver.CommonHelpers.file_write(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/my_use_zhiKu.ini", ss);
             //设为当前配置
             mod_config();
         }
@@ -798,17 +798,17 @@ namespace talrotro.config
             double_time.Text = _double_time.ToString();
 
             //重新保存
-            string xx=FileTools.file_read(file_dir.doc_dir + "/" + PageData["config_num"] + "/x_drag_max.ini");
-            string yy=FileTools.file_read(file_dir.doc_dir + "/" + PageData["config_num"] + "/y_drag_max.ini");
+            string xx=FileTools.file_read(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/x_drag_max.ini");
+            string yy=FileTools.file_read(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/y_drag_max.ini");
             string tt=FileTools.file_read(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/double_time.ini");
             //设为当前配置
             if (xx != x_drag_max.Text || yy != y_drag_max.Text || tt!=double_time.Text)
             {
                 // Files are rewritten and the profile selected only when a shown value differs
                 // from the stored text, so unchanged values leave the files alone.
-                FileTools.file_write(file_dir.doc_dir + "/" + PageData["config_num"] + "/x_drag_max.ini", _x_drag_max.ToString());
-                FileTools.file_write(file_dir.doc_dir + "/" + PageData["config_num"] + "/y_drag_max.ini", _y_drag_max.ToString());
-                FileTools.file_write(file_dir.doc_dir + "/" + PageData["config_num"] + "/double_time.ini", _double_time.ToString());
+                FileTools.file_write(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/x_drag_max.ini", _x_drag_max.ToString());
+                FileTools.file_write(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/y_drag_max.ini", _y_drag_max.ToString());
+                FileTools.file_write(file_dir.doc_dir + "/mouse_data/" + PageData["config_num"] + "/double_time.ini", _double_time.ToString());
 
                 mod_config();
             }

@@ -200,7 +200,7 @@ namespace talrotro.config
             
 
             string c_s = "sel_ciku," + this.dic["config_num"] + "/" + command + "," + FileTools.encode(new_title);
-            DriverHelper.open_main(c_s);
+            CommonHelpers.open_main(c_s);
 
 
             // Both sides are wrapped in commas so only whole entries match: ",x_up," is not found

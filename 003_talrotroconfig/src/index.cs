@@ -18,7 +18,7 @@ namespace talrotro.config
             Parameters.Add("config_name", "");
             Parameters.Add("key_name", "");
             Parameters.Add("key_cn_name", "");
-            string config_selected = FileTools.file_read(file_dir.doc_dir + "/my_config_selected.ini");
+            string config_selected = FileTools.file_read(file_dir.doc_dir + "/mouse_data/my_config_selected.ini");
             if (config_selected == "") config_selected = "config1";
 
             switch (config_selected)
@@ -72,7 +72,6 @@ namespace talrotro.config
             this.Parameters["config_num"] = config_temp;
             this.Parameters["config_name"] = config_name_box.Text.Replace(",", "，");//安装包不能有逗号
             this.NavigationService.Navigate(new Uri("key_config.xaml", UriKind.Relative), (object)Parameters);
-            this.Content = new Page1();
         }
 
         private void re(object sender, RoutedEventArgs e)//恢复
@@ -85,8 +84,8 @@ namespace talrotro.config
             {
                
                 string config_path = file_dir.doc_dir + "/mouse_data/" + config_temp;
-                DriverHelper.del_dir(config_path);
-                if (DriverHelper.CopyFolder("mouse_data/config", config_path, false))
+                CommonHelpers.del_dir(config_path);
+                if (CommonHelpers.CopyFolder("mouse_data/config", config_path, false))
                 {
                     MessageBox.Show("覆盖成功");
                 }

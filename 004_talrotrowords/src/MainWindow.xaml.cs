@@ -36,7 +36,7 @@ namespace talrotro.words
 		public string url_get_msg = "";
 		public string url_show_msg_more = "";
 		public string url_msg_read_ed = "";
-		public static string server_url = "https://dict-server.example";
+		public static string server_url = CommonHelper.read_app("server_url");
 
 		[Obsolete]
 		public MainWindow(string[] args)
@@ -129,7 +129,7 @@ namespace talrotro.words
 		private int wordiisport = 0;
 		private int getPort()
 		{
-			int port = Utilities.get_ran_num(10000, 60000);
+			int port = CommonHelpers.get_ran_num(10000, 60000);
 			CommonHelper.file_write(file_dir.doc_dir + "/wordiisport.ini", port.ToString(), false);
 			return port;
 		}
@@ -178,7 +178,7 @@ namespace talrotro.words
 		//注册 ---------------------------------------------
 		public void ShowRegister()
 		{
-			RegistrationWindow reg = new RegistrationWindow();
+			login reg = new login(this);
 			reg.Show();
 		}
 		//清除临时文件 ---------------------------------------------
@@ -239,7 +239,7 @@ namespace talrotro.words
 		public List<DepartmentModel> getDepts()
 		{
 			string ciku = "";
-			string ciku_listStr = Utilities.db_read("class_list", ref ciku).Trim();
+			string ciku_listStr = CommonHelpers.db_read("class_list", ref ciku).Trim();
 			DataTable dt = CommonHelper.csv2dt("classid,className,pid\r" + ciku_listStr, true);
 			List<DepartmentModel> listnodes = new List<DepartmentModel>();
 			for (int i = 0; i < dt.Rows.Count; i++)
@@ -292,7 +292,7 @@ namespace talrotro.words
 		public string show_ciku_sub(string classid)
 		{
 			string ciku = "";
-			string ciku_b64 = Utilities.db_read(classid, ref ciku);
+			string ciku_b64 = CommonHelpers.db_read(classid, ref ciku);
 			show_ciku_sub_sub(ciku_b64);
 			return ciku;
 		}
@@ -339,7 +339,7 @@ namespace talrotro.words
 				System.Windows.MessageBox.Show("请选择相应类别再更新");
 				return;
 			}
-			string userName = Utilities.db_read("userName");
+			string userName = CommonHelpers.db_read("userName");
 			string url = server_url + "/user/mouse/down_ciku.aspx?classid=" + cik_id_int + "&" +
 						 "userName=" + userName;
 			UpdateWindow up = new UpdateWindow(this, url, cik_id_int.ToString(), "ciku");
@@ -398,7 +398,7 @@ namespace talrotro.words
 		/// <returns></returns>
         private string get_login_user()
         {
-			string userName = Utilities.db_read("userName");
+			string userName = CommonHelpers.db_read("userName");
 			userName = CommonHelper.get_v_from_JWT(userName);
 			return userName;
 		}
@@ -428,7 +428,7 @@ namespace talrotro.words
 				login_tishi_box_show();
 				return;
 			}
-			userName = Utilities.db_read("userName");
+			userName = CommonHelpers.db_read("userName");
 			string favorites= entryIdBox.Text;
 			if (favorites == "")
 			{
@@ -473,7 +473,7 @@ namespace talrotro.words
 		public void show_biaoqian()
 		{
 			ciku_my_left_listBox.Items.Clear();
-			string bq = CommonHelper.base64_to_string(Utilities.db_read("biaoqian"));
+			string bq = CommonHelper.base64_to_string(CommonHelpers.db_read("biaoqian"));
 			bq = "-1,我的收藏\r" + bq; bq = ",全部\r" + bq;
 			string[] txts = bq.Trim().Split('\r');
 			for (int i = 0; i < txts.Length; i++)
@@ -513,7 +513,7 @@ namespace talrotro.words
 			if (s == "")
 			{
 				ListBoxItem item = (ListBoxItem)ciku_my_left_listBox.SelectedItem;
-				s = Utilities.db_read("my");
+				s = CommonHelpers.db_read("my");
 				ciku_my_arr = s.Trim().Split('\r');
 				string id = item.Uid;
 				if (id != "")
@@ -535,7 +535,7 @@ namespace talrotro.words
 			string cur_biaoqian_id = item.Uid;
 			if(ciku_my_arr== null)
             {
-				string s = Utilities.db_read("my");
+				string s = CommonHelpers.db_read("my");
 				ciku_my_arr = s.Trim().Split('\r');
 			}
 			show_my_ciku_sub(cur_biaoqian_id, ciku_my_arr);
@@ -544,7 +544,7 @@ namespace talrotro.words
 		private void show_my_ciku_sub(string cur_biaoqian_id,string[] arr )
 		{
 			ObservableCollection<dataGrid_my_data> data_my_list = new ObservableCollection<dataGrid_my_data>();
-			string biaoqian = CommonHelper.base64_to_string(Utilities.db_read("biaoqian"));
+			string biaoqian = CommonHelper.base64_to_string(CommonHelpers.db_read("biaoqian"));
 			DataTable dt_biaoqian = CommonHelper.csv2dt(biaoqian, false);
 			for (int i = 0; i < arr.Length; i++)
 			{
@@ -609,7 +609,7 @@ namespace talrotro.words
 
 		private void down_ciku_my(object sender, RoutedEventArgs e)
 		{
-			string userName = Utilities.db_read("userName");
+			string userName = CommonHelpers.db_read("userName");
 			string url = server_url + "/user/mouse/down_ciku.aspx?exe=down_ciku_my&" +
 						 "userName=" + userName;
 			UpdateWindow up = new UpdateWindow(this, url, "my", "my");
@@ -621,7 +621,7 @@ namespace talrotro.words
 		public void show_comboBox_biaqian(object sender, RoutedEventArgs e)
 		{
 			myTagSelector.Items.Clear();
-			string biaoqian = CommonHelper.base64_to_string(Utilities.db_read("biaoqian"));
+			string biaoqian = CommonHelper.base64_to_string(CommonHelpers.db_read("biaoqian"));
 			string[] txts = biaoqian.Trim().Split('\r');
 			var btn = new System.Windows.Controls.Button();
 			btn.Content ="添加新标签";
@@ -682,7 +682,7 @@ namespace talrotro.words
 		{
 			string exe_o = "";
 			exe_o = myEntryIdBox.Text == "" ? "add" : "mod";
-			string userName=Utilities.db_read("userName");
+			string userName=CommonHelpers.db_read("userName");
 			string bm = myEntryCodeBox.Text;
 			string title = CommonHelper.encode(my_title.Text.Trim());
 			string typ = CommonHelper.encode(myEntryTypeBox.Text);
@@ -749,7 +749,7 @@ namespace talrotro.words
 		{
 			bool mod_yn = false;
 			if (id == "") return;
-			string my = Utilities.db_read("my");
+			string my = CommonHelpers.db_read("my");
 			string[] txts = my.Split('\r');
 			string my_el = "";
 			for (int i = 0; i < txts.Length; i++)
@@ -775,13 +775,13 @@ namespace talrotro.words
 				my_el = str + "\r" + my_el;
 			}
 			ciku_my_arr = my_el.Split('\r');
-			Utilities.db_write("mouse_data/my", CommonHelper.base64_from_string(my_el), false);
+			CommonHelpers.db_write("mouse_data/my", CommonHelper.base64_from_string(my_el), false);
 		}
 		private void but_ciku_add_Click(object sender, RoutedEventArgs e)
 		{
 			show_add_my_ciku_win();
 		}
-		private void exe_cs()
+		public void exe_cs()
         {
 			if(startupArgs.Length > 0)
             {
@@ -932,7 +932,7 @@ namespace talrotro.words
 			}
 			string st1 = bm + "," + CommonHelper.encode(title) + "," + CommonHelper.encode(content) + "," + CommonHelper.encode(typ);
 			st1 = CommonHelper.base64_from_string(st1);
-			Utilities.db_write("mouse_data/" + but.ToolTip.ToString(), st1, false);
+			CommonHelpers.db_write("mouse_data/" + but.ToolTip.ToString(), st1, false);
 			but_bind_my.Visibility = Visibility.Hidden;
 			but_bind_sys.Visibility = Visibility.Hidden;
 			this.Topmost = false;
@@ -964,7 +964,7 @@ namespace talrotro.words
 		{
 			if ((systemDictText??"") == "")
 			{
-				var dir = new System.IO.DirectoryInfo("mouse" + "_" + "data");
+				var dir = new System.IO.DirectoryInfo(file_dir.doc_dir + "/mouse_data");
 				var files = dir.GetFiles();
 				var fileDir = "\r";
 				foreach (var file in files)
@@ -973,7 +973,7 @@ namespace talrotro.words
 					var fileName1 = fileName.Split('.')[0];
 					if (CommonHelper.right(fileName, 3) == ".db" && CommonHelper.IsNumeric(fileName1) == true)
 					{
-						string ciku = Utilities.db_read(fileName1);
+						string ciku = CommonHelpers.db_read(fileName1);
 						fileDir = fileDir + ciku;
 					}
 				}
@@ -987,7 +987,7 @@ namespace talrotro.words
 			read_ciku_my();
 			string keyword1 = keyword_my.Text;
 			ObservableCollection<dataGrid_my_data> data_my_list = new ObservableCollection<dataGrid_my_data>();
-			string biaoqian = CommonHelper.base64_to_string(Utilities.db_read("biaoqian"));
+			string biaoqian = CommonHelper.base64_to_string(CommonHelpers.db_read("biaoqian"));
 			DataTable dt_biaoqian = CommonHelper.csv2dt(biaoqian, false);
 			for (int i = 0; i < arr_ciku_my.Length; i++)
 			{
@@ -1019,7 +1019,7 @@ namespace talrotro.words
         {
             if (systemDictText == null || arr_ciku_my == null)
             {
-				string my = Utilities.db_read("my");
+				string my = CommonHelpers.db_read("my");
 				arr_ciku_my = my.Split('\r');
 			}
         }

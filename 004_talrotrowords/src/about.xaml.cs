@@ -5,7 +5,6 @@
  */
 using System.Diagnostics;
 using System.Windows;
-using words.Properties;
 
 namespace talrotro.words {
   /// <summary>

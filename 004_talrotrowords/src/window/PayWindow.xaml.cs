@@ -19,6 +19,7 @@ namespace talrotro.words.window
         {
             mainWindow = mw;
             InitializeComponent();
+            MyIE.ObjectForScripting = new OprateBasic2(mw);
             MyIE.Source = new Uri(url2);
             uping.Text = t.Replace("，", "\r");
             set_win_location(mainWindow);

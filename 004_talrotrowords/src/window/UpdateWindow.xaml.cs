@@ -25,6 +25,7 @@ namespace talrotro.words.window
         {
             mainWindow = mw;
             InitializeComponent();
+            MyIE.ObjectForScripting = new OprateBasic2(mw);
             MyIE.Visibility = Visibility.Collapsed;
             set_win_location(mw);
             up_type = type;
@@ -74,10 +75,10 @@ namespace talrotro.words.window
             if (ss11.Contains("丨"))
             {
                 s3 = "恭喜您，更新完成";
-                driver.Utilities.db_write("mouse_data/" + n, s1, false);
-                string v1 = CommonHelper.file_read(driver.file_dir.doc_dir + "/my_config_selected.ini");
+                driver.CommonHelpers.db_write("mouse_data/" + n, s1, false);
+                string v1 = CommonHelper.file_read(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini");
                 if (v1==""){v1 = "config1";}
-                CommonHelper.file_write(driver.file_dir.doc_dir + "/my_config_selected.ini", v1, false);
+                CommonHelper.file_write(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini", v1, false);
                 if (n == "my")
                 {
 
@@ -88,7 +89,7 @@ namespace talrotro.words.window
             else if (ss11.Contains("show_login"))
             {
 
-                DataTable dt1 = driver.Utilities.json2dt("[" + ss11 + "]");
+                DataTable dt1 = driver.CommonHelpers.json2dt("[" + ss11 + "]");
                 try
                 {
                     s3 = dt1.Rows[0]["msg"].ToString();
@@ -102,7 +103,7 @@ namespace talrotro.words.window
             else if (ss11.Contains("go_to_buy"))
             {
 
-                DataTable dt1 = driver.Utilities.json2dt("[" + ss11 + "]");
+                DataTable dt1 = driver.CommonHelpers.json2dt("[" + ss11 + "]");
                 try
                 {
 

@@ -24,7 +24,7 @@ namespace talrotro.words.window
             if (s == "") { MessageBox.Show("内容不能为空"); return; }
             if (s== "我的收藏") { MessageBox.Show("已经存在"); return; }
             
-            string userName = Utilities.db_read("userName");
+            string userName = CommonHelpers.db_read("userName");
             string n1 = CommonHelper.encode(s);
             string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=add_biaoqian&userName=" + userName + "&n=" + n1;
             string json1 = CommonHelper.HttpGetText(url);
@@ -34,7 +34,7 @@ namespace talrotro.words.window
             string biaoqian= CommonHelper.str2json2str(json1, "biaoqian");
             if (state1 == "ok")
             {
-                Utilities.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(biaoqian), false);
+                CommonHelpers.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(biaoqian), false);
                 MainWindow.show_biaoqian();
                 MainWindow.show_comboBox_biaqian(null, null);
                 Close();

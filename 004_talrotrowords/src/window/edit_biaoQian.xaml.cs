@@ -19,7 +19,7 @@ namespace talrotro.words.window
         }
         private void read_old()
         {
-            string userName = Utilities.db_read("userName");
+            string userName = CommonHelpers.db_read("userName");
             string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=edit_biaoqian&userName=" + userName;
             string json1 = CommonHelper.HttpGetText(url);
             string state1 = CommonHelper.str2json2str(json1, "state");
@@ -82,9 +82,9 @@ namespace talrotro.words.window
                n2 += id + "," + CommonHelper.encode(s) + "\r";
 
             }
-            Utilities.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(n1), false);
+            CommonHelpers.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(n1), false);
 
-            string userName = Utilities.db_read("userName");
+            string userName = CommonHelpers.db_read("userName");
             string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=edit_biaoqian_save&userName=" + userName;
             string json1 = CommonHelper.Post(url, "s=" + n2);
             string state1 = CommonHelper.str2json2str(json1, "state");

@@ -80,7 +80,7 @@ namespace talrotro.words.window
             {
                 MainWindow.but_login.Content = mob;
                 string jm = CommonHelper.JWT_create(mob, "2099-12-31");
-                Utilities.db_write("mouse_data/userName",jm, false);
+                CommonHelpers.db_write("mouse_data/userName",jm, false);
                 MainWindow.div_ciku_login_tishi.Visibility = Visibility.Collapsed;
                 Close();
             }

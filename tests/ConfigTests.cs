@@ -1,0 +1,24 @@
+using talrotro.config;
+using talrotro.driver;
+using Xunit;
+
+namespace talrotro.tests
+{
+    public class ConfigTests : TempDocDir
+    {
+        [Fact]
+        public void binding_written_by_word_program_reads_back_in_config()
+        {
+            // as bind_to_mouse_key writes it
+            string st1 = "abc," + CommonHelpers.encode("问候 语") + "," + CommonHelpers.encode("你好,世界") + "," + CommonHelpers.encode("普通文本");
+            CommonHelpers.db_write("mouse_data/config1/1_click", b64(st1));
+
+            string time = "";
+            string info = FileTools.db_read("config1/1_click", ref time);
+            string[] info2 = info.Split(',');
+            Assert.Equal("abc", info2[0]);
+            Assert.Equal("问候 语", FileTools.decode(info2[1]));
+            Assert.Equal("", FileTools.db_read("config1/2_click"));
+        }
+    }
+}
