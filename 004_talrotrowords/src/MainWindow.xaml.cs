@@ -940,7 +940,7 @@ namespace talrotro.words
 		}
 		private void Window_Closed(object sender, EventArgs e)
 		{
-			CommonHelper.file_write("mouse/data/wordiisport.ini", "", false);
+			CommonHelper.file_write(file_dir.doc_dir + "/wordiisport.ini", "", false);
 		}
 
 		private void keyword_KeyUp(object sender, KeyEventArgs e)
