@@ -18,9 +18,10 @@ namespace talrotro.tests
             file_dir.get_doc_dir();
         }
 
+        //与词库程序写 .db 时相同的 base64
         protected static string b64(string s)
         {
-            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));
+            return talrotro.words.CommonHelper.base64_from_string(s);
         }
 
         public void Dispose()
