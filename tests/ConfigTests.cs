@@ -1,3 +1,6 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Resources;
 using talrotro.config;
 using talrotro.driver;
 using Xunit;
@@ -19,6 +22,18 @@ namespace talrotro.tests
             Assert.Equal("abc", info2[0]);
             Assert.Equal("问候 语", FileTools.decode(info2[1]));
             Assert.Equal("", FileTools.db_read("config1/2_click"));
+        }
+
+        [Fact]
+        public void pages_and_images_sit_where_relative_uris_resolve()
+        {
+            var names = new List<string>();
+            var asm = typeof(FileTools).Assembly;
+            using (var reader = new ResourceReader(asm.GetManifestResourceStream("talrotro.config.g.resources")))
+                foreach (DictionaryEntry e in reader) names.Add((string)e.Key);
+            foreach (string name in new[] { "mainwindow.baml", "index.baml", "key_config.baml", "bind_command.baml",
+                "logo_bg.png", "logo_bg2.png", "drag1.png", "drag2.png", "drag3.png" })
+                Assert.Contains(name, names);
         }
     }
 }

@@ -251,10 +251,10 @@ namespace talrotro.config
             if (go.IsChecked == true) sz += z4;
             if (back.IsChecked == true) sz += z5;
 
-            // Splitting on '\r' and keeping only lines with a comma drops the blank lines; Trim
-            // then removes the leftover line feed and spaces. "11,①①   (左键双击)" gives key "11" and
+            // Splitting on '\n' and keeping only lines with a comma drops the blank lines; Trim
+            // then removes a leftover carriage return (CRLF checkouts) and spaces. "11,①①   (左键双击)" gives key "11" and
             // label "①①   (左键双击)".
-            string[] arr = sz.Split('\r');
+            string[] arr = sz.Split('\n');
             //清空
             div_keys.Children.Clear();
 
