@@ -142,7 +142,7 @@ namespace talrotro.stubs
             }
             if (path.EndsWith("/down_ciku.aspx") && exe == "class")
             {
-                return pack(string.Join("\r\n", classes.Select(k => k.id + "," + enc(k.name) + "," + k.pid)));
+                return pack(string.Concat(classes.Select(k => k.id + "," + enc(k.name) + "," + k.pid + "\r\n")));
             }
 
             string user = token_value(qs["userName"]);
@@ -151,7 +151,12 @@ namespace talrotro.stubs
             if (path.EndsWith("/down_ciku.aspx"))
             {
                 if (exe == "down_ciku_my")
-                    return pack(lines(entries.Where(x => x.user == user), true));
+                {
+                    //自己的词条，再加上收藏的词条（标签 -1：我的收藏）
+                    HashSet<string> fav;
+                    favorites.TryGetValue(user, out fav);
+                    return pack(lines(entries.Where(x => x.user == user), true) + lines(entries.Where(x => fav != null && fav.Contains(x.id)), true, "-1"));
+                }
                 cls k = classes.FirstOrDefault(x => x.id == (qs["classid"] ?? ""));
                 if (k == null) return json("state", "err", "msg", "没有这个类别");
                 if (k.paid)
@@ -238,10 +243,10 @@ namespace talrotro.stubs
             return json("state", "err", "msg", "未知请求");
         }
 
-        //词条行：编码,标题,内容,类型,id[,标签id]，每项 URL 编码
-        static string lines(IEnumerable<entry> list, bool with_tags)
+        //词条行：编码,标题,内容,类型,id[,标签id]，每项 URL 编码，每行以 \r\n 结尾
+        static string lines(IEnumerable<entry> list, bool with_tags, string tags = null)
         {
-            return string.Join("\r\n", list.Select(x => enc(x.code) + "," + enc(x.title) + "," + enc(x.content) + "," + enc(x.type) + "," + x.id + (with_tags ? "," + enc(x.tags) : "")));
+            return string.Concat(list.Select(x => enc(x.code) + "," + enc(x.title) + "," + enc(x.content) + "," + enc(x.type) + "," + x.id + (with_tags ? "," + enc(tags ?? x.tags) : "") + "\r\n"));
         }
 
         static string tag_lines(List<string[]> list)

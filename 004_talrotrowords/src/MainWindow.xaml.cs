@@ -515,7 +515,7 @@ namespace talrotro.words
 				ListBoxItem item = (ListBoxItem)ciku_my_left_listBox.SelectedItem;
 				s = CommonHelpers.db_read("my");
 				ciku_my_arr = s.Trim().Split('\r');
-				string id = item.Uid;
+				string id = item == null ? "" : item.Uid;
 				if (id != "")
 				{
 					show_my_ciku_sub(id, ciku_my_arr);
