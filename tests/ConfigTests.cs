@@ -1,6 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Resources;
+using System.Text;
+using System.Threading;
 using talrotro.config;
 using talrotro.driver;
 using Xunit;
@@ -22,6 +27,43 @@ namespace talrotro.tests
             Assert.Equal("abc", info2[0]);
             Assert.Equal("问候 语", FileTools.decode(info2[1]));
             Assert.Equal("", FileTools.db_read("config1/2_click"));
+        }
+
+        [Fact]
+        public void url_text_fetches_release_their_connection()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/";
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (TcpClient c = l.AcceptTcpClient())
+                        {
+                            NetworkStream ns = c.GetStream();
+                            var sr = new StreamReader(ns, Encoding.ASCII);
+                            while (!string.IsNullOrEmpty(sr.ReadLine())) { }
+                            byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
+                            ns.Write(ok, 0, ok.Length);
+                        }
+                }
+                catch { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                // more requests than the connections allowed to one host
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.Equal("ok\r\n", FileTools.FetchUrlText(url));
+                    Assert.Equal("ok\r\n", talrotro.words.CommonHelper.HttpGetText(url));
+                }
+            }
+            finally
+            {
+                l.Stop();
+            }
         }
 
         [Fact]

@@ -106,6 +106,14 @@ namespace talrotro.tests
             var dt2 = CommonHelpers.csv2dt("p,q\r\nr,s", false);
             Assert.Equal(new[] { "c0", "c1" }, dt2.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName));
             Assert.Equal("r", dt2.Rows[1]["c0"]);
+
+            // a blank CRLF line between data lines, in both programs' copies
+            foreach (Func<string, bool, System.Data.DataTable> csv2dt in new Func<string, bool, System.Data.DataTable>[] { CommonHelpers.csv2dt, talrotro.words.CommonHelper.csv2dt })
+            {
+                var dt3 = csv2dt("a,b\r\n1,x\r\n\r\n2,y\r\n\r\n3,z\r\n", true);
+                Assert.Equal(new object[] { "x", "y", "z" }, dt3.Rows.Cast<System.Data.DataRow>().Take(3).Select(r => r["b"]));
+                Assert.Equal("s", csv2dt("p,q\r\n\r\nr,s", false).Rows[1]["c1"]);
+            }
         }
     }
 }

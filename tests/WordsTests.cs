@@ -32,6 +32,13 @@ namespace talrotro.tests
             Assert.Equal("17", CommonHelper.str2json2str(json, "id"));
             Assert.Equal("", CommonHelper.str2json2str(json, "url"));
             Assert.Equal("", CommonHelper.str2json2str("", "state"));
+
+            // a save to a server that can't be reached answers without a state
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Assert.Equal("", CommonHelper.str2json2str(CommonHelper.Post("http://127.0.0.1:" + port + "/x", "s=1"), "state"));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace talrotro.input
         public static bool IsNumeric(string value)
         {
             if (value.Length < 1) return false;
-            return Regex.IsMatch(value, @"^[+-]?\d*[.]?\d*$");
+            return Regex.IsMatch(value, @"^[+-]?(?=[.]?\d)\d*[.]?\d*$");
         }
 
         public static string decode(string s)
@@ -49,15 +49,17 @@ namespace talrotro.input
             try
             {
                 WebRequest req = WebRequest.Create(url);
-                WebResponse wr = req.GetResponse();
-                Stream s = wr.GetResponseStream();
-                StreamReader sr = new StreamReader(s, Encoding.UTF8);
-                StringBuilder sb = new StringBuilder();
-                while ((line = sr.ReadLine()) != null)
+                using (WebResponse wr = req.GetResponse())
                 {
-                    sb.Append(line + "\r\n");
+                    Stream s = wr.GetResponseStream();
+                    StreamReader sr = new StreamReader(s, Encoding.UTF8);
+                    StringBuilder sb = new StringBuilder();
+                    while ((line = sr.ReadLine()) != null)
+                    {
+                        sb.Append(line + "\r\n");
+                    }
+                    content = sb.ToString();
                 }
-                content = sb.ToString();
             }
             catch
             {
@@ -122,6 +124,7 @@ namespace talrotro.input
             return "文件夹不存在";
         }
 
+        private static Random rnd = new Random();
         /// <summary>
         /// 获得随机数
         /// </summary>
@@ -130,7 +133,6 @@ namespace talrotro.input
         /// <returns></returns>
         public static int get_ran_num(int min, int max)
         {
-            Random rnd = new Random();
             int randValue = rnd.Next(min, max);
             return randValue;
         }
@@ -240,9 +242,9 @@ namespace talrotro.input
         public static long time_相差(string t)
         {
             string s = now_long_str();
-            long n1 = long.Parse(s);
-            long n2 = long.Parse(t);
-            return n1 - n2;
+            DateTime n1 = DateTime.ParseExact(s, "MMddHHmmssfff", null);
+            DateTime n2 = DateTime.ParseExact(t, "MMddHHmmssfff", null);
+            return (long)(n1 - n2).TotalMilliseconds;
         }
 
         public static double toDouble(string s, double default_value = 0)
@@ -441,7 +443,7 @@ namespace talrotro.input
                 Console.WriteLine("set_clipboard_text:" + ex.Message);
                 System.Windows.Forms.Application.DoEvents();
                 if (s != "") Clipboard.SetText(s);
-                return false;
+                return true;
             }
         }
 

@@ -172,8 +172,8 @@ namespace talrotro.driver
             string column = column_array[j];
             if (first_is_title_yn)
             {
-              // The header line also called dt_add_row, so data line i is written into table row
-              // i-1.
+              // The header line also called dt_add_row, so each data line is written into the
+              // row before the one it just added; blank lines add no row.
               if (i == 0)
               {
 
@@ -186,7 +186,7 @@ namespace talrotro.driver
               {
                 string t = column.Replace(commastr2, "\n").Replace(commastr, "\r").Replace(commastr4, "\"").Replace(commastr3, ",");
                 t = t.Trim(new Char[] { '"' });
-                dt.Rows[i - 1][j] = t;
+                dt.Rows[dt.Rows.Count - 2][j] = t;
               }
             }
             else
@@ -203,7 +203,7 @@ namespace talrotro.driver
 
               string t = column.Replace(commastr2, "\n").Replace(commastr, "\r").Replace(commastr4, "\"").Replace(commastr3, ",");
               t = t.Trim(new Char[] { '"' });
-              dt.Rows[i][j] = t;
+              dt.Rows[dt.Rows.Count - 1][j] = t;
 
             }
 
@@ -661,16 +661,15 @@ namespace talrotro.driver
     }
 
     /// <summary>
-    /// Subtracts the two digit strings as numbers: within the same minute this equals elapsed
-    /// milliseconds, e.g. seconds-and-ms 05999 to 06000 gives 1, while across a minute boundary it
-    /// does not. t must be numeric or Parse throws.
+    /// Milliseconds from t, a now_long stamp, to now, read as times of the current year, e.g.
+    /// 0101005959999 to 0101010000000 gives 1. t must be such a stamp or ParseExact throws.
     /// </summary>
     public static Int64 time_相差(string t)
     {
       string t1 = now_long();
-      Int64 a = Int64.Parse(t1);
-      Int64 b = Int64.Parse(t);
-      return a - b;
+      DateTime a = DateTime.ParseExact(t1, "MMddHHmmssfff", null);
+      DateTime b = DateTime.ParseExact(t, "MMddHHmmssfff", null);
+      return (Int64)(a - b).TotalMilliseconds;
 
     }
 
@@ -844,15 +843,17 @@ namespace talrotro.driver
       try
       {
         WebRequest wr = WebRequest.Create(url);
-        WebResponse rs = wr.GetResponse();
-        Stream myStream = rs.GetResponseStream();
-        StreamReader sr = new StreamReader(myStream, Encoding.UTF8);
-        StringBuilder str = new StringBuilder();
-        while ((temp = sr.ReadLine()) != null)
+        using (WebResponse rs = wr.GetResponse())
         {
-          str.Append(temp + "\r\n");
+          Stream myStream = rs.GetResponseStream();
+          StreamReader sr = new StreamReader(myStream, Encoding.UTF8);
+          StringBuilder str = new StringBuilder();
+          while ((temp = sr.ReadLine()) != null)
+          {
+            str.Append(temp + "\r\n");
+          }
+          s = str.ToString();
         }
-        s = str.ToString();
       }
       catch (Exception)
       {
@@ -863,12 +864,12 @@ namespace talrotro.driver
       return s;
     }
 
+    private static Random rnd = new Random();
     /// <summary>
     /// max is exclusive: get_ran_num(1, 3) returns 1 or 2.
     /// </summary>
     public static int get_ran_num(int min, int max)
     {
-      Random rnd = new Random();
       int num = rnd.Next(min, max);
 
       return num;
@@ -1291,7 +1292,7 @@ namespace talrotro.driver
 
       }
 
-      else if ((iCnChar >= 52980) && (iCnChar <= 53686))
+      else if ((iCnChar >= 52980) && (iCnChar <= 53688))
       {
 
         return "X";
@@ -1308,8 +1309,7 @@ namespace talrotro.driver
       else if ((iCnChar >= 54481) && (iCnChar <= 55289))
       {
 
-        // Values outside every range, including the gap 53687 to 53688 before the Y range, fall
-        // through to ?; no range yields I, U or V.
+        // Values outside every range fall through to ?; no range yields I, U or V.
         return "Z";
 
       }

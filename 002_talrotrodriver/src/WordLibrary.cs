@@ -31,9 +31,9 @@ namespace talrotro.driver
       {
         string name = fi.Name;
 
-        // Only the part before the first dot is kept, so "12.db" gives key "12"; the check below
-        // needs the full name to end in ".db" and that part to pass IsNumeric.
-        string file_name = name.Split('.')[0];
+        // The name without its last extension is kept, so "12.db" gives key "12" and a copy such
+        // as "12.old.db" fails IsNumeric; the check below also needs the name to end in ".db".
+        string file_name = Path.GetFileNameWithoutExtension(name);
 
         if (CommonHelpers.right(name, 3) == ".db" && CommonHelpers.IsNumeric(file_name))
         {

@@ -99,16 +99,18 @@ namespace talrotro.config
             try
             {
                 WebRequest request = WebRequest.Create(url);
-                WebResponse response = request.GetResponse();
-                Stream objStream = response.GetResponseStream();
-                StreamReader objReader = new StreamReader(objStream, System.Text.Encoding.UTF8);
-
-                StringBuilder sb = new StringBuilder();
-                while ((s = objReader.ReadLine()) != null)
+                using (WebResponse response = request.GetResponse())
                 {
-                    sb.Append(s + "\r\n");
+                    Stream objStream = response.GetResponseStream();
+                    StreamReader objReader = new StreamReader(objStream, System.Text.Encoding.UTF8);
+
+                    StringBuilder sb = new StringBuilder();
+                    while ((s = objReader.ReadLine()) != null)
+                    {
+                        sb.Append(s + "\r\n");
+                    }
+                    temp = sb.ToString();
                 }
-                temp = sb.ToString();
             }
             catch
             {
@@ -146,9 +148,9 @@ namespace talrotro.config
                 return false;
             }
         }//end func
+        private static Random r = new Random();
         public static int get_ran_num(int min, int max)//最大值和最小值
         {
-            Random r = new Random();
             int i = r.Next(min, max);
             return i;
         }
@@ -258,10 +260,10 @@ namespace talrotro.config
         public static Int64 time_相差(string t)
         {
             string tnow = now_long();
-            Int64 n = Int64.Parse(tnow);
-            Int64 p = Int64.Parse(t);
+            DateTime n = DateTime.ParseExact(tnow, "MMddHHmmssfff", null);
+            DateTime p = DateTime.ParseExact(t, "MMddHHmmssfff", null);
 
-            return n - p;
+            return (Int64)(n - p).TotalMilliseconds;
         }
 
         public static double toDouble(string s, double default_value = 0)
@@ -341,7 +343,7 @@ namespace talrotro.config
         }
         public static string[] split(string s, string tag)
         {
-            tag = tag.Replace(@"\", @"\\").Replace("|", @"\|").Replace("/", @"\/").Replace("[", @"\[").Replace("]", @"\]");
+            tag = System.Text.RegularExpressions.Regex.Escape(tag);
             string[] contants = new string[0];
             string[] ss = System.Text.RegularExpressions.Regex.Split(s, tag, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (ss.Length > 1)

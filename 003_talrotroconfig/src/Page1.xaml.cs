@@ -65,7 +65,9 @@ namespace talrotro.config
         {
             // Order matters: get_old ticks the button boxes that get_rongheKey and get_zuheKey
             // read. tongji_all reads the counts those three write into their labels, so it runs
-            // after them.
+            // after them. Without a profile (no navigation data and no cur_page.ini) there is
+            // nothing to load.
+            if (PageData.Count == 0) return;
             check_use_linzhi();
             read_zhiku();
             get_old();

@@ -45,12 +45,15 @@ namespace talrotro.config
         {
             InitializeComponent();
             // A DispatcherTimer ticks on the UI thread, so check_binding can touch labels
-            // directly. It is started here and never stopped.
+            // directly. It is started here, stopped when the page leaves the window and started
+            // again when it comes back.
             System.Windows.Threading.DispatcherTimer ss = new System.Windows.Threading.DispatcherTimer();
             // TimeSpan ticks are 100 ns, so 10,000,000 ticks is one second.
             ss.Interval = new TimeSpan(10000000);//1秒
             ss.Tick += new EventHandler(check_binding);
             ss.Start();
+            this.Unloaded += (s, e) => ss.Stop();
+            this.Loaded += (s, e) => ss.Start();
         }
 
         private void check_binding(object sender, EventArgs e)
@@ -160,8 +163,8 @@ namespace talrotro.config
                     .Replace("④④④", "前进键3击")
                     .Replace("④④", "前进键双击")
                     .Replace("④", "前进键")
-                    .Replace("⑤⑤⑤", "后退键")
-                    .Replace("⑤⑤", "后退键")
+                    .Replace("⑤⑤⑤", "后退键3击")
+                    .Replace("⑤⑤", "后退键双击")
                     .Replace("⑤", "后退键")
 
                         .Replace("+", "＋");
@@ -264,8 +267,8 @@ namespace talrotro.config
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             // Drawing runs on Loaded, after SetExtraData has been called, because it needs dic and
-            // tishi.
-            create_axml();
+            // tishi; with dic left empty there is nothing to draw.
+            if (dic.Count > 0) create_axml();
         }
 
 

@@ -36,16 +36,18 @@ namespace talrotro.words
             try
             {
                 var req = WebRequest.Create(url);
-                var resp = req.GetResponse();
-                var stream = resp.GetResponseStream();
-                var sr = new StreamReader(stream, Encoding.UTF8);
-
-                var sb = new StringBuilder();
-                while ((line = sr.ReadLine()) != null)
+                using (var resp = req.GetResponse())
                 {
-                    sb.Append(line + "\r\n");
+                    var stream = resp.GetResponseStream();
+                    var sr = new StreamReader(stream, Encoding.UTF8);
+
+                    var sb = new StringBuilder();
+                    while ((line = sr.ReadLine()) != null)
+                    {
+                        sb.Append(line + "\r\n");
+                    }
+                    html = sb.ToString();
                 }
-                html = sb.ToString();
             }
             catch { }
             return html;
@@ -561,7 +563,7 @@ namespace talrotro.words
                             {
                                 string val = rt.Replace(SP2, "\n").Replace(SP1, "\r").Replace(ss, "\"").Replace(SP3, ",");
                                 val = val.Trim(new char[] { '"' });
-                                table.Rows[a - 1][b] = val;
+                                table.Rows[table.Rows.Count - 2][b] = val;
 
                             }
                         }
@@ -575,7 +577,7 @@ namespace talrotro.words
 
                             string val = rt.Replace(SP2, "\n").Replace(SP1, "\r").Replace(ss, "\"").Replace(SP3, ",");
                             val = val.Trim(new char[] { '"' });
-                            table.Rows[a][b] = val;//首行作为数据来处理
+                            table.Rows[table.Rows.Count - 1][b] = val;//首行作为数据来处理
                         }
                     }
                 }
@@ -823,13 +825,13 @@ namespace talrotro.words
             req.AllowAutoRedirect = true;
             req.Accept = "*/*";
 
-            byte[] data = Encoding.UTF8.GetBytes(postdata);
-            using (Stream reqStream = req.GetRequestStream())
-            {
-                reqStream.Write(data, 0, data.Length);
-            }
             try
             {
+                byte[] data = Encoding.UTF8.GetBytes(postdata);
+                using (Stream reqStream = req.GetRequestStream())
+                {
+                    reqStream.Write(data, 0, data.Length);
+                }
                 HttpWebResponse res = (HttpWebResponse)req.GetResponse();
 
                 using (StreamReader reader = new StreamReader(res.GetResponseStream()))

@@ -101,11 +101,10 @@ namespace talrotro.words
 			catch (Exception ee)
 			{
 				Console.WriteLine("iis失败：" + ee);
-				if (ee.ToString().Contains("(协议/网络地址/端口)只允许使用一次"))
-				{
-					tcpl = null;
-					start_iis();
-				}
+				//端口被占用或其它原因监听失败：换一个端口重试，不能用没启动的 tcpl
+				tcpl = null;
+				start_iis();
+				return;
 			}
 			while (true)
 			{
@@ -775,6 +774,7 @@ namespace talrotro.words
 				my_el = str + "\r" + my_el;
 			}
 			ciku_my_arr = my_el.Split('\r');
+			arr_ciku_my = null;
 			CommonHelpers.db_write("mouse_data/my", CommonHelper.base64_from_string(my_el), false);
 		}
 		private void but_ciku_add_Click(object sender, RoutedEventArgs e)
@@ -970,7 +970,7 @@ namespace talrotro.words
 				foreach (var file in files)
 				{
 					var fileName = file.Name;
-					var fileName1 = fileName.Split('.')[0];
+					var fileName1 = System.IO.Path.GetFileNameWithoutExtension(fileName);
 					if (CommonHelper.right(fileName, 3) == ".db" && CommonHelper.IsNumeric(fileName1) == true)
 					{
 						string ciku = CommonHelpers.db_read(fileName1);

@@ -76,6 +76,7 @@ namespace talrotro.words.window
             {
                 s3 = "恭喜您，更新完成";
                 driver.CommonHelpers.db_write("mouse_data/" + n, s1, false);
+                mainWindow.systemDictText = null;
                 string v1 = CommonHelper.file_read(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini");
                 if (v1==""){v1 = "config1";}
                 CommonHelper.file_write(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini", v1, false);
@@ -83,6 +84,7 @@ namespace talrotro.words.window
                 {
 
                     mainWindow.ciku_my_arr = CommonHelper.base64_to_string(s1).Trim().Split('\r');
+                    mainWindow.arr_ciku_my = null;
                 }
 
             }

@@ -82,8 +82,6 @@ namespace talrotro.words.window
                n2 += id + "," + CommonHelper.encode(s) + "\r";
 
             }
-            CommonHelpers.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(n1), false);
-
             string userName = CommonHelpers.db_read("userName");
             string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=edit_biaoqian_save&userName=" + userName;
             string json1 = CommonHelper.Post(url, "s=" + n2);
@@ -91,6 +89,7 @@ namespace talrotro.words.window
             string msg1 = CommonHelper.str2json2str(json1, "msg");
             if (state1 == "ok")
             {
+                CommonHelpers.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(n1), false);
                 if (msg1 != "") { MessageBox.Show(msg1); }
                 Close();
             }
