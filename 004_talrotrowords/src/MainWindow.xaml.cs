@@ -38,7 +38,6 @@ namespace talrotro.words
 		public string url_msg_read_ed = "";
 		public static string server_url = CommonHelper.read_app("server_url");
 
-		[Obsolete]
 		public MainWindow(string[] args)
 		{
 			startupArgs = args;

@@ -7,9 +7,7 @@ namespace words
         //带启动参数创建主窗口：add_ciku，或 open_main 传来的 sel_ciku 命令
         private void Application_Startup(object sender, StartupEventArgs e)
         {
-#pragma warning disable 618
             talrotro.words.MainWindow mw = new talrotro.words.MainWindow(e.Args);
-#pragma warning restore 618
             mw.Show();
         }
     }
