@@ -39,7 +39,7 @@ namespace talrotro.input
 
         public static string decode(string s)
         {
-            return HttpUtility.UrlDecode(s, Encoding.GetEncoding(65001));
+            return HttpUtility.UrlDecode(s, Encoding.UTF8);
         }
 
         public static string ajax(string url)

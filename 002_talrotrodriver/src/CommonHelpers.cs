@@ -811,12 +811,12 @@ namespace talrotro.driver
 
 
     /// <summary>
-    /// URL-decodes as UTF-8 (code page 65001); category names from the class list pass through
+    /// URL-decodes as UTF-8; category names from the class list pass through
     /// here.
     /// </summary>
     public static string decode(string s)
     {
-      return HttpUtility.UrlDecode(s, Encoding.GetEncoding(65001));
+      return HttpUtility.UrlDecode(s, Encoding.UTF8);
     }
 
     /// <summary>
@@ -826,7 +826,7 @@ namespace talrotro.driver
     public static string encode(string s)
     {
 
-      string v = HttpUtility.UrlEncode(s, Encoding.GetEncoding(65001));
+      string v = HttpUtility.UrlEncode(s, Encoding.UTF8);
 
       return (v).Replace("+", "%20");
     }

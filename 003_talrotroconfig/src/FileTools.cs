@@ -83,12 +83,12 @@ namespace talrotro.config
         //UTF8编码　 
         public static string decode(string s)
         {
-            return HttpUtility.UrlDecode(s, System.Text.Encoding.GetEncoding(65001));
+            return HttpUtility.UrlDecode(s, System.Text.Encoding.UTF8);
         }
         //UTF-8编码　  
         public static string encode(string s)
         {
-            string temp = HttpUtility.UrlEncode(s, Encoding.GetEncoding(65001));
+            string temp = HttpUtility.UrlEncode(s, Encoding.UTF8);
             return temp.Replace("+", "%20");
         }
 

@@ -48,8 +48,7 @@ namespace talrotro.config
             // directly. It is started here, stopped when the page leaves the window and started
             // again when it comes back.
             System.Windows.Threading.DispatcherTimer ss = new System.Windows.Threading.DispatcherTimer();
-            // TimeSpan ticks are 100 ns, so 10,000,000 ticks is one second.
-            ss.Interval = new TimeSpan(10000000);//1秒
+            ss.Interval = new TimeSpan(TimeSpan.TicksPerSecond);//1秒
             ss.Tick += new EventHandler(check_binding);
             ss.Start();
             this.Unloaded += (s, e) => ss.Stop();

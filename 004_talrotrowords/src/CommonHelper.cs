@@ -673,11 +673,11 @@ namespace talrotro.words
 
         public static string decode(string s)
         {
-            return HttpUtility.UrlDecode(s, Encoding.GetEncoding(65001));
+            return HttpUtility.UrlDecode(s, Encoding.UTF8);
         }
         public static string encode(string s)
         {
-            string sr = HttpUtility.UrlEncode(s, Encoding.GetEncoding(65001));
+            string sr = HttpUtility.UrlEncode(s, Encoding.UTF8);
 
             return sr.Replace("+","%20");
         }
