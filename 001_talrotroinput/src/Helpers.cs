@@ -213,7 +213,7 @@ namespace talrotro.input
             {
                 proc = new Process();
                 proc.StartInfo.FileName = batchFilePath;
-                proc.StartInfo.Arguments = string.Format("10");    //this is argument
+                proc.StartInfo.Arguments = "10";    //this is argument
                 proc.StartInfo.CreateNoWindow = false;
                 proc.Start();
                 proc.WaitForExit();
@@ -221,7 +221,7 @@ namespace talrotro.input
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Exception Occurred :{0},{1}", ex.Message, ex.StackTrace.ToString());
+                Console.WriteLine("Exception Occurred :{0},{1}", ex.Message, ex.StackTrace);
                 return false;
             }
         }

@@ -179,7 +179,7 @@ namespace talrotro.driver
 
                 // Header cells become column names as they stand, without restoring markers or
                 // trimming quotes.
-                string title = (column);
+                string title = column;
                 dt.Columns.Add(title, typeof(System.String));
               }
               else
@@ -629,7 +629,7 @@ namespace talrotro.driver
         process.StartInfo.FileName = f;
         // The batch file always receives the single argument 10, and the caller blocks until it
         // exits.
-        process.StartInfo.Arguments = string.Format("10");
+        process.StartInfo.Arguments = "10";
         process.StartInfo.CreateNoWindow = false;
         //启动进程
         process.Start();
@@ -639,7 +639,7 @@ namespace talrotro.driver
       }
       catch (Exception e)
       {
-        Console.WriteLine("Exception Occurred :{0},{1}", e.Message, e.StackTrace.ToString());
+        Console.WriteLine("Exception Occurred :{0},{1}", e.Message, e.StackTrace);
         return false;
       }
     }
@@ -1007,7 +1007,7 @@ namespace talrotro.driver
 
     private static void open_main_sub(object obj)
     {
-      object[] ps = (obj as object[]);
+      object[] ps = obj as object[];
 
       string exe = ps[0].ToString();
 
@@ -1071,7 +1071,7 @@ namespace talrotro.driver
 
 
       }
-      catch (Exception ex)
+      catch (Exception)
       {
         Application.DoEvents();
         IDataObject iData = Clipboard.GetDataObject();//剪贴板上获取数据
@@ -1094,7 +1094,7 @@ namespace talrotro.driver
         // Same single retry after DoEvents as get_clipboard_text.
         Clipboard.SetDataObject(s);
       }
-      catch (Exception es)
+      catch (Exception)
       {
         Application.DoEvents();
         Clipboard.SetDataObject(s);
@@ -1133,8 +1133,8 @@ namespace talrotro.driver
 
         // get the array of byte from the single char
 
-        int i1 = (short)(ZW[0]);
-        int i2 = (short)(ZW[1]);
+        int i1 = ZW[0];
+        int i2 = ZW[1];
 
         // Example: bytes 176 and 161 give 176*256+161 = 45217, which falls in the first range and
         // returns A.
@@ -1428,7 +1428,7 @@ namespace talrotro.driver
       }
       catch (Exception ex) // 异常处理
       {
-        Console.WriteLine(ex.Message.ToString());// 异常信息
+        Console.WriteLine(ex.Message);// 异常信息
       }
     }
 
@@ -1460,7 +1460,7 @@ namespace talrotro.driver
       }
       catch (Exception ex)
       {
-        Console.WriteLine(ex.Message.ToString());
+        Console.WriteLine(ex.Message);
       }
     }
 

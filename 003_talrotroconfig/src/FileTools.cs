@@ -238,7 +238,7 @@ namespace talrotro.config
             {
                 p = new Process();
                 p.StartInfo.FileName = f;
-                p.StartInfo.Arguments = string.Format("10");
+                p.StartInfo.Arguments = "10";
                 p.StartInfo.CreateNoWindow = false;
                 p.Start();
                 p.WaitForExit();
@@ -246,7 +246,7 @@ namespace talrotro.config
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Exception Occurred :{0},{1}", ex.Message, ex.StackTrace.ToString());
+                Console.WriteLine("Exception Occurred :{0},{1}", ex.Message, ex.StackTrace);
                 return false;
             }
         }

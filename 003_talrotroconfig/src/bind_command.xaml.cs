@@ -115,7 +115,7 @@ namespace talrotro.config
             
             if (ExtraData != null)
             {
-                this.dic = ((Dictionary<String, String>)ExtraData);
+                this.dic = (Dictionary<String, String>)ExtraData;
             }
             else
             {
@@ -197,7 +197,7 @@ namespace talrotro.config
         private void bind_to(object sender, RoutedEventArgs e)
         {
             Button but = (Button)sender;
-            string command = (but.Uid).ToString();
+            string command = but.Uid;
             string new_title = String.Format("绑定到：{0}的{1}", this.dic["key_cn_name"], but.ToolTip);
             
 
@@ -228,7 +228,7 @@ namespace talrotro.config
         private void Button_del(object sender, RoutedEventArgs e)
         {
             Button but = (Button)sender;
-            string name = (but.Name).ToString();
+            string name = but.Name;
 
             // The clear button is named "but2_" + key, so swapping the prefix yields both the
             // matching label's name and the action key.
@@ -358,7 +358,7 @@ return drag_content;
                 text.Text = "使用说明：" + k2[2] ;
 
                 text.FontWeight = FontWeights.Normal;
-                text.Foreground = new SolidColorBrush(Color.FromRgb((Byte)120, (Byte)120, (Byte)120));
+                text.Foreground = new SolidColorBrush(Color.FromRgb(120, 120, 120));
                 text.TextWrapping = TextWrapping.Wrap;
                 text.LineHeight = 30;
                 text.Margin = new Thickness(10);
@@ -379,8 +379,8 @@ return drag_content;
                 // The bind button reads "go bind" when the action is unbound and "rebind"
                 // otherwise.
                 but.Content = cur.Contains("未绑定")?"去绑定":"重新绑定";
-                but.Uid = (k2[0]).ToString();
-                but.ToolTip = (k2[1]).ToString();
+                but.Uid = k2[0];
+                but.ToolTip = k2[1];
                 but.Click += new RoutedEventHandler(bind_to);
                 but.Width = 85;
                 but.Height = 25;

@@ -71,7 +71,7 @@ namespace talrotro.config
 
             this.Parameters["config_num"] = config_temp;
             this.Parameters["config_name"] = config_name_box.Text.Replace(",", "，");//安装包不能有逗号
-            this.NavigationService.Navigate(new Uri("key_config.xaml", UriKind.Relative), (object)Parameters);
+            this.NavigationService.Navigate(new Uri("key_config.xaml", UriKind.Relative), Parameters);
         }
 
         private void re(object sender, RoutedEventArgs e)//恢复

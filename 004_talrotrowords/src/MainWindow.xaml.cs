@@ -326,7 +326,7 @@ namespace talrotro.words
 					}
 				}
 			}
-			(this.FindName("sysTable") as DataGrid).ItemsSource = data_list;
+			sysTable.ItemsSource = data_list;
 		}
 
 		private void but_up_ciku_click(object sender, RoutedEventArgs e)

@@ -53,7 +53,7 @@ namespace talrotro.words.window
             if (msg1 != "") { MessageBox.Show(msg1); }
             if (state1 == "ok")
             {
-                mobile.IsReadOnly=(true);
+                mobile.IsReadOnly=true;
                 but_next.Content = "已发送";
             }
         }
