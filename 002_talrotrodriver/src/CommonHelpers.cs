@@ -311,9 +311,7 @@ namespace talrotro.driver
 
           // An empty DataTable cell holds DBNull rather than null, so it goes through the branch
           // below and is written as an empty quoted field.
-          if (dt.Rows[i][j] == null)
-            s = s;
-          else
+          if (dt.Rows[i][j] != null)
           {
             string kk = dt.Rows[i][j].ToString().Trim();
             if (encode_yn)

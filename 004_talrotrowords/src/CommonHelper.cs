@@ -605,8 +605,7 @@ namespace talrotro.words
                 {
                     if (j > 0 && j < len) result += ",";
                   
-                    if (dt.Rows[i][j] == null) result = result ?? "";
-                    else
+                    if (dt.Rows[i][j] != null)
                     {
                         string cv = dt.Rows[i][j].ToString().Trim();
                         if (encode_yn)
