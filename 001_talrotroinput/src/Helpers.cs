@@ -133,8 +133,7 @@ namespace talrotro.input
         /// <returns></returns>
         public static int get_ran_num(int min, int max)
         {
-            int randValue = rnd.Next(min, max);
-            return randValue;
+            return rnd.Next(min, max);
         }
         /// <summary>
         /// 读取文件
@@ -228,15 +227,12 @@ namespace talrotro.input
 
         public static string now_long_str()
         {
-            string s = DateTime.Now.ToString("MMddHHmmssfff");
-            return s;
+            return DateTime.Now.ToString("MMddHHmmssfff");
         }
 
         public static long now_long()
         {
-            string s = DateTime.Now.ToString("MMddHHmmssfff");
-            long s2 = long.Parse(s);
-            return s2;
+            return long.Parse(DateTime.Now.ToString("MMddHHmmssfff"));
         }
 
         public static long time_相差(string t)

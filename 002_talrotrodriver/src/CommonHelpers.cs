@@ -654,8 +654,7 @@ namespace talrotro.driver
     public static string now_long()
     {
       // Thirteen digits from month to millisecond, with no year.
-      string fileTimeStr = DateTime.Now.ToString("MMddHHmmssfff");
-      return fileTimeStr;
+      return DateTime.Now.ToString("MMddHHmmssfff");
     }
 
     /// <summary>
@@ -824,9 +823,7 @@ namespace talrotro.driver
     public static string encode(string s)
     {
 
-      string v = HttpUtility.UrlEncode(s, Encoding.UTF8);
-
-      return (v).Replace("+", "%20");
+      return HttpUtility.UrlEncode(s, Encoding.UTF8).Replace("+", "%20");
     }
 
     /// <summary>
@@ -868,9 +865,7 @@ namespace talrotro.driver
     /// </summary>
     public static int get_ran_num(int min, int max)
     {
-      int num = rnd.Next(min, max);
-
-      return num;
+      return rnd.Next(min, max);
     }
 
 
@@ -954,8 +949,7 @@ namespace talrotro.driver
       if (value.Length < 1)
         return false;
 
-      bool ss = Regex.IsMatch(value, @"^[+-]?\d*$");
-      return ss;
+      return Regex.IsMatch(value, @"^[+-]?\d*$");
     }
 
     public static bool isPass_fuZa(string value)

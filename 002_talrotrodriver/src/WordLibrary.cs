@@ -57,9 +57,7 @@ namespace talrotro.driver
       class_content = class_content.Trim();
       // The header is prepended because the stored list has no title line; csv2dt takes it as the
       // column names get_class_name reads.
-      DataTable class_dt = CommonHelpers.csv2dt("classid,className,pid\r" + class_content);
-
-      return class_dt;
+      return CommonHelpers.csv2dt("classid,className,pid\r" + class_content);
 
     }
 

@@ -88,8 +88,7 @@ namespace talrotro.config
         //UTF-8编码　  
         public static string encode(string s)
         {
-            string temp = HttpUtility.UrlEncode(s, Encoding.UTF8);
-            return temp.Replace("+", "%20");
+            return HttpUtility.UrlEncode(s, Encoding.UTF8).Replace("+", "%20");
         }
 
         public static string FetchUrlText(string url)
@@ -151,8 +150,7 @@ namespace talrotro.config
         private static Random r = new Random();
         public static int get_ran_num(int min, int max)//最大值和最小值
         {
-            int i = r.Next(min, max);
-            return i;
+            return r.Next(min, max);
         }
         public static bool file_write(string f, string s)//返回是否成功
         {
@@ -252,8 +250,7 @@ namespace talrotro.config
         }
         public static string now_long()
         {
-            string i = System.DateTime.Now.ToString("MMddHHmmssfff");
-            return i;
+            return System.DateTime.Now.ToString("MMddHHmmssfff");
 
         }
 

@@ -85,8 +85,7 @@ namespace talrotro.config
 
             // The name resolves here because create_axml_sub registered it through div_linJi,
             // which places it in the page's name scope.
-            object label_object = this.FindName(label_id_name);
-            Label label = (Label)(label_object);
+            Label label = (Label)this.FindName(label_id_name);
 
             
             string cur_command = get_cur_command(key_name);
@@ -214,9 +213,7 @@ namespace talrotro.config
                // Appends with a leading comma, then strips the edge commas. Starting from "", the
                // value becomes ",x_click" and then "x_click"; a second call gives
                // "x_click,x_down".
-               string binding_lables2= binding_lables = binding_lables + "," + command;
-                binding_lables2 = binding_lables2.Replace(",,", "").Trim(new char[]{','});
-                binding_lables = binding_lables2;
+                binding_lables = (binding_lables + "," + command).Replace(",,", "").Trim(new char[]{','});
             }
         }
 
@@ -240,8 +237,7 @@ namespace talrotro.config
             // old text in place.
             if (FileTools.file_del(file_dir.doc_dir + "/mouse_data/" + this.dic["config_num"] + "/" + key_name + ".db"))
             {
-                object label_object = this.FindName(name2);
-                Label label = (Label)(label_object);
+                Label label = (Label)this.FindName(name2);
 
                 label.Content = "绑定命令：已清除";
             }
@@ -451,8 +447,7 @@ return drag_content;
                     RotateTransform myRotateTransform = new RotateTransform();
                     // The turn is applied around the image centre, set by RenderTransformOrigin
                     // above. A non-numeric angle falls back to 0, leaving the image unrotated.
-                    int Angle = FileTools.ParseIntOrDefault(fa[3], 0);
-                    myRotateTransform.Angle = Angle;
+                    myRotateTransform.Angle = FileTools.ParseIntOrDefault(fa[3], 0);
                     myTransformGroup.Children.Add(myRotateTransform);
 
                     f1.RenderTransform = myTransformGroup;

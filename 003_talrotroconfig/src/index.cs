@@ -66,8 +66,7 @@ namespace talrotro.config
             string config_temp = b.Uid; //因为Uid,Tag，都是配置文件夹
 
             string config_name_temp = config_temp.Replace("config", "box");
-            object myObject = this.FindName(config_name_temp);
-            TextBox config_name_box = (TextBox)myObject;
+            TextBox config_name_box = (TextBox)this.FindName(config_name_temp);
 
             this.Parameters["config_num"] = config_temp;
             this.Parameters["config_name"] = config_name_box.Text.Replace(",", "，");//安装包不能有逗号

@@ -57,8 +57,7 @@ namespace talrotro.words
             try
             {
                 Configuration oConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                string value = oConfig.AppSettings.Settings[key].Value;
-                return value;
+                return oConfig.AppSettings.Settings[key].Value;
             }
             catch
             {
@@ -216,8 +215,7 @@ namespace talrotro.words
         }
         public static string getV()
         {
-            string strVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            return strVersion;
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
         public static string getKey32()
         {
@@ -270,8 +268,7 @@ namespace talrotro.words
         public static string get_dir_createTime(string dir_name)
         {
             DirectoryInfo dirInfo = new DirectoryInfo(dir_name);
-            string dir_creation_time = dirInfo.CreationTime.ToString("yyyyMMddHHmmss");
-            return dir_creation_time;
+            return dirInfo.CreationTime.ToString("yyyyMMddHHmmss");
         }
         public static string[] split(string s,string tag)
         {
@@ -300,8 +297,7 @@ namespace talrotro.words
         public static bool IsInteger(string value)
         {
             if (value.Length < 1) return false;
-            bool flag = Regex.IsMatch(value, @"^[+-]?\d*$");
-            return flag;
+            return Regex.IsMatch(value, @"^[+-]?\d*$");
         }
         public static bool StartProcess(string filename,string[] args)
         {
@@ -676,9 +672,7 @@ namespace talrotro.words
         }
         public static string encode(string s)
         {
-            string sr = HttpUtility.UrlEncode(s, Encoding.UTF8);
-
-            return sr.Replace("+","%20");
+            return HttpUtility.UrlEncode(s, Encoding.UTF8).Replace("+","%20");
         }
         public static int ParseIntOrDefault(string s, int default_value)
         {
@@ -755,8 +749,7 @@ namespace talrotro.words
                 string cname = dt.Columns[i].ColumnName;
                 if (n == cname)
                 {
-                    string val = dt.Rows[0][i]?.ToString()??"";
-                    return val;
+                    return dt.Rows[0][i]?.ToString()??"";
                 }
             }
             return "";

@@ -116,11 +116,7 @@ namespace talrotro.words
 
 				css.Listener = tcpl;
 
-				ThreadStart ThreadStart1;
-				ThreadStart1 = css.HandleThread;
-				Thread Thread1;
-				Thread1 = new Thread(ThreadStart1);
-				Thread1.Start();
+				new Thread(css.HandleThread).Start();
 			}
 		}
 
@@ -269,8 +265,7 @@ namespace talrotro.words
 			{
 				node.Nodes = getTrees(node.id, othernode);
 			}
-			var data = minenodes;
-			return data;
+			return minenodes;
 		}
 		public void show_ciku_tree()
 		{
@@ -678,8 +673,7 @@ namespace talrotro.words
 		}
 		private void but_ciku_add_save_Click(object sender, RoutedEventArgs e)
 		{
-			string exe_o = "";
-			exe_o = myEntryIdBox.Text == "" ? "add" : "mod";
+			string exe_o = myEntryIdBox.Text == "" ? "add" : "mod";
 			string userName=CommonHelpers.db_read("userName");
 			string bm = myEntryCodeBox.Text;
 			string title = CommonHelper.encode(my_title.Text.Trim());

@@ -52,7 +52,6 @@ namespace talrotro.words.window
         public void add_biaoQian_a(string id, string s)
         {
             TextBox n = new TextBox();
-            Button n1 = new Button();
 
             n.Text = s;
             n.Uid = id;
