@@ -47,12 +47,12 @@ namespace talrotro.config
             // A DispatcherTimer ticks on the UI thread, so check_binding can touch labels
             // directly. It is started here, stopped when the page leaves the window and started
             // again when it comes back.
-            System.Windows.Threading.DispatcherTimer ss = new System.Windows.Threading.DispatcherTimer();
-            ss.Interval = new TimeSpan(TimeSpan.TicksPerSecond);//1秒
-            ss.Tick += new EventHandler(check_binding);
-            ss.Start();
-            this.Unloaded += (s, e) => ss.Stop();
-            this.Loaded += (s, e) => ss.Start();
+            System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
+            timer.Interval = new TimeSpan(TimeSpan.TicksPerSecond);//1秒
+            timer.Tick += new EventHandler(check_binding);
+            timer.Start();
+            this.Unloaded += (s, e) => timer.Stop();
+            this.Loaded += (s, e) => timer.Start();
         }
 
         private void check_binding(object sender, EventArgs e)
@@ -396,23 +396,23 @@ return drag_content;
 
                 but.HorizontalAlignment = HorizontalAlignment.Left;
 
-                StackPanel pppp = new StackPanel();
-                StackPanel ppp = new StackPanel();
-                StackPanel pp = new StackPanel();
-                pp.Orientation = Orientation.Horizontal;
-                ppp.Orientation = Orientation.Horizontal;
+                StackPanel info_panel = new StackPanel();
+                StackPanel item_panel = new StackPanel();
+                StackPanel but_panel = new StackPanel();
+                but_panel.Orientation = Orientation.Horizontal;
+                item_panel.Orientation = Orientation.Horizontal;
 
                 if (k2[3] == "不可绑定")
                 {
                     l1.Content = "不可绑定";
-                    pp.Children.Add(l1);
+                    but_panel.Children.Add(l1);
 
                 }
                 else
                 {
-                    pp.Children.Add(but);
-                    pp.Children.Add(l1);
-                    pp.Children.Add(but2);
+                    but_panel.Children.Add(but);
+                    but_panel.Children.Add(l1);
+                    but_panel.Children.Add(but2);
                     if (l1.Content.ToString().Contains("未绑定"))
                     {
                         // Hidden rather than collapsed, so the row keeps its width when f5 later
@@ -421,10 +421,10 @@ return drag_content;
                     }
                 }
 
-                pppp.Children.Add(text);
-                pppp.Children.Add(pp);
+                info_panel.Children.Add(text);
+                info_panel.Children.Add(but_panel);
 
-                ppp.Children.Add(pppp);
+                item_panel.Children.Add(info_panel);
 
 
 
@@ -453,18 +453,18 @@ return drag_content;
                     f1.RenderTransform = myTransformGroup;
                     f1.Cursor = System.Windows.Input.Cursors.Hand;
                     f1.Source = new BitmapImage(new Uri(fa[0], System.UriKind.RelativeOrAbsolute));
-                    ppp.Children.Add(f1);
+                    item_panel.Children.Add(f1);
                 }
 
-                GroupBox fff = new GroupBox();
+                GroupBox group = new GroupBox();
                 // The header combines the running count c with the action title, e.g. 第3灵技
                 // followed by the title from k2[1].
-                fff.Header = String.Format("第{0}灵技：{1}",c,k2[1])  ;
-                fff.FontWeight = FontWeights.Bold;
-                fff.Content = ppp;
-                fff.Margin = new Thickness(10);
+                group.Header = String.Format("第{0}灵技：{1}",c,k2[1])  ;
+                group.FontWeight = FontWeights.Bold;
+                group.Content = item_panel;
+                group.Margin = new Thickness(10);
 
-                div_linJi.Children.Add(fff);
+                div_linJi.Children.Add(group);
             
         }
 

@@ -484,7 +484,7 @@ namespace talrotro.words
             string SP1 = "甼";//回车
             string SP2 = "楦";
             string SP3 = "㕣";
-            string ss = "噗";
+            string SP4 = "噗";
             StringBuilder str2 = new StringBuilder();
             for (int a = 0; a < s.Length; a++)
             {
@@ -501,7 +501,7 @@ namespace talrotro.words
                         }
                         else
                         {
-                            str2.Append(ss);//替换两次为一次
+                            str2.Append(SP4);//替换两次为一次
                             a++;//跳过1次
                         }
                     }
@@ -557,7 +557,7 @@ namespace talrotro.words
                             }
                             else
                             {
-                                string val = rt.Replace(SP2, "\n").Replace(SP1, "\r").Replace(ss, "\"").Replace(SP3, ",");
+                                string val = rt.Replace(SP2, "\n").Replace(SP1, "\r").Replace(SP4, "\"").Replace(SP3, ",");
                                 val = val.Trim(new char[] { '"' });
                                 table.Rows[table.Rows.Count - 2][b] = val;
 
@@ -571,7 +571,7 @@ namespace talrotro.words
                                 table.Columns.Add(cname, typeof(string));//添加列
                             }
 
-                            string val = rt.Replace(SP2, "\n").Replace(SP1, "\r").Replace(ss, "\"").Replace(SP3, ",");
+                            string val = rt.Replace(SP2, "\n").Replace(SP1, "\r").Replace(SP4, "\"").Replace(SP3, ",");
                             val = val.Trim(new char[] { '"' });
                             table.Rows[table.Rows.Count - 1][b] = val;//首行作为数据来处理
                         }

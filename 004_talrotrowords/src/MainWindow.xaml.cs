@@ -151,18 +151,18 @@ namespace talrotro.words
 		{
 			//创建上下文菜单
 			ContextMenu cm = new ContextMenu();
-			MenuItem mi4 = new MenuItem();
-			MenuItem mi5 = new MenuItem();
+			MenuItem mi_about = new MenuItem();
+			MenuItem mi_exit = new MenuItem();
 			//载入上下文菜单
-			cm.Items.Add(mi4);
-			mi4.Header = "关于";
-			mi4.Click += new RoutedEventHandler((aa, bb) =>
+			cm.Items.Add(mi_about);
+			mi_about.Header = "关于";
+			mi_about.Click += new RoutedEventHandler((aa, bb) =>
 			{
 				show_about();
 			});
-			cm.Items.Add(mi5);
-			mi5.Header = "退出";
-			mi5.Click += new RoutedEventHandler((aa, bb) =>
+			cm.Items.Add(mi_exit);
+			mi_exit.Header = "退出";
+			mi_exit.Click += new RoutedEventHandler((aa, bb) =>
 			{
 				ExitApplication();
 			});

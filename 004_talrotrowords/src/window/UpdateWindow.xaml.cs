@@ -56,8 +56,8 @@ namespace talrotro.words.window
         private void down_db(string url,string n)
         {
             object[] p = new object[] { url, n };
-            Thread th4 = new Thread(down_db_sub);
-            th4.Start(p);
+            Thread th = new Thread(down_db_sub);
+            th.Start(p);
         }
         private void down_db_sub(object obj)
         {
@@ -67,63 +67,63 @@ namespace talrotro.words.window
             string n = p[1].ToString();
  
 
-            string s1 = CommonHelper.HttpGetText(url).Trim();
-            string s3 = "";
+            string b64 = CommonHelper.HttpGetText(url).Trim();
+            string msg = "";
 
 
-            string ss11 = CommonHelper.base64_to_string(s1);
-            if (ss11.Contains("丨"))
+            string text = CommonHelper.base64_to_string(b64);
+            if (text.Contains("丨"))
             {
-                s3 = "恭喜您，更新完成";
-                driver.CommonHelpers.db_write("mouse_data/" + n, s1, false);
+                msg = "恭喜您，更新完成";
+                driver.CommonHelpers.db_write("mouse_data/" + n, b64, false);
                 mainWindow.systemDictText = null;
-                string v1 = CommonHelper.file_read(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini");
-                if (v1==""){v1 = "config1";}
-                CommonHelper.file_write(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini", v1, false);
+                string config_selected = CommonHelper.file_read(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini");
+                if (config_selected==""){config_selected = "config1";}
+                CommonHelper.file_write(driver.file_dir.doc_dir + "/mouse_data/my_config_selected.ini", config_selected, false);
                 if (n == "my")
                 {
 
-                    mainWindow.ciku_my_arr = CommonHelper.base64_to_string(s1).Trim().Split('\r');
+                    mainWindow.ciku_my_arr = CommonHelper.base64_to_string(b64).Trim().Split('\r');
                     mainWindow.arr_ciku_my = null;
                 }
 
             }
-            else if (ss11.Contains("show_login"))
+            else if (text.Contains("show_login"))
             {
 
-                DataTable dt1 = driver.CommonHelpers.json2dt("[" + ss11 + "]");
+                DataTable dt1 = driver.CommonHelpers.json2dt("[" + text + "]");
                 try
                 {
-                    s3 = dt1.Rows[0]["msg"].ToString();
+                    msg = dt1.Rows[0]["msg"].ToString();
                 }catch
                 {
-                    s3 = "需要登陆才可更新";
+                    msg = "需要登陆才可更新";
                 }
 
 
             }
-            else if (ss11.Contains("go_to_buy"))
+            else if (text.Contains("go_to_buy"))
             {
 
-                DataTable dt1 = driver.CommonHelpers.json2dt("[" + ss11 + "]");
+                DataTable dt1 = driver.CommonHelpers.json2dt("[" + text + "]");
                 try
                 {
 
-                    s3=dt1.Rows[0]["msg"].ToString();
+                    msg=dt1.Rows[0]["msg"].ToString();
                     string url2=dt1.Rows[0]["url"].ToString();
                     show_ie(url2);
                 }catch
                 {
-                   s3 = "需要购买";
+                   msg = "需要购买";
                 }
             }
             else
             {
-                s3 = "失败，请以后再试";
+                msg = "失败，请以后再试";
             }
             
 
-            up_ok(s3);
+            up_ok(msg);
         }
 
 
@@ -207,7 +207,7 @@ namespace talrotro.words.window
             var featureControlRegKey = @"HKEY_CURRENT_USER\Software\Microsoft\Internet Explorer\Main\FeatureControl\";
             Microsoft.Win32.Registry.SetValue(featureControlRegKey + "FEATURE_BROWSER_EMULATION",
                 appName,
-                GeoEmulationModee(ieVersion),
+                GetEmulationMode(ieVersion),
                 Microsoft.Win32.RegistryValueKind.DWord);
 
             Microsoft.Win32.Registry.SetValue(featureControlRegKey +
@@ -253,7 +253,7 @@ namespace talrotro.words.window
         /// </summary>
         /// <param name="browserVersion"></param>
         /// <returns></returns>
-        private static UInt32 GeoEmulationModee(int browserVersion)
+        private static UInt32 GetEmulationMode(int browserVersion)
         {
             // settings for WebBrowser Control Emulation modes
             // http://msdn.microsoft.com/en-us/library/ee330730(VS.85).aspx#browser_emulation

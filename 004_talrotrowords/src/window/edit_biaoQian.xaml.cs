@@ -51,13 +51,13 @@ namespace talrotro.words.window
 
         public void add_biaoQian_a(string id, string s)
         {
-            TextBox n = new TextBox();
+            TextBox box = new TextBox();
 
-            n.Text = s;
-            n.Uid = id;
-            n.Width = 160;
-            n.MaxLength = 12;
-            listbox.Items.Add(n);
+            box.Text = s;
+            box.Uid = id;
+            box.Width = 160;
+            box.MaxLength = 12;
+            listbox.Items.Add(box);
 
 
 
@@ -67,8 +67,8 @@ namespace talrotro.words.window
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             //循环，将所有数据读取，并写入网络
-            string n1 = "";
-            string n2 = "";
+            string biaoqian_local = "";
+            string biaoqian_post = "";
             for (int i = 0; i < listbox.Items.Count; i++)
             {
                 TextBox t = (TextBox)listbox.Items[i];
@@ -76,19 +76,19 @@ namespace talrotro.words.window
                 string id=t.Uid;                 
                 if (s == "我的收藏") { MessageBox.Show("【我的收藏】已经存在"); return; }
 
-                if (s != "") { n1 += id + "," + CommonHelper.encode(s) + "\r"; }
+                if (s != "") { biaoqian_local += id + "," + CommonHelper.encode(s) + "\r"; }
 
-               n2 += id + "," + CommonHelper.encode(s) + "\r";
+               biaoqian_post += id + "," + CommonHelper.encode(s) + "\r";
 
             }
             string userName = CommonHelpers.db_read("userName");
             string url = MainWindow.server_url + "/user/mouse/exe.aspx?exe=edit_biaoqian_save&userName=" + userName;
-            string json1 = CommonHelper.Post(url, "s=" + n2);
+            string json1 = CommonHelper.Post(url, "s=" + biaoqian_post);
             string state1 = CommonHelper.str2json2str(json1, "state");
             string msg1 = CommonHelper.str2json2str(json1, "msg");
             if (state1 == "ok")
             {
-                CommonHelpers.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(n1), false);
+                CommonHelpers.db_write("mouse_data/biaoqian", CommonHelper.base64_from_string(biaoqian_local), false);
                 if (msg1 != "") { MessageBox.Show(msg1); }
                 Close();
             }
