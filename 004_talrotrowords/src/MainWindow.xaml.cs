@@ -16,7 +16,6 @@ using System.Windows.Shapes;
 using talrotro.driver;
 using talrotro.words.window;
 using ContextMenu = System.Windows.Controls.ContextMenu;
-using DataGrid = System.Windows.Controls.DataGrid;
 using Label = System.Windows.Controls.Label;
 using MessageBox = System.Windows.MessageBox;
 using TextBox = System.Windows.Controls.TextBox;
